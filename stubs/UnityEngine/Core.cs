@@ -205,7 +205,7 @@ namespace UnityEngine
 
         static void Tick(string method)
         {
-            foreach (MonoBehaviour b in objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
+            foreach (MonoBehaviour b in objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
             {
                 if (!b || !b.gameObject.activeInHierarchy) continue;
                 if (!b.started) { b.started = true; Call(b, "Start"); }

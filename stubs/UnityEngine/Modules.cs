@@ -141,9 +141,9 @@ namespace UnityEngine
         public Vector3 point;
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public abstract Bounds bounds { get; }
     }
 
     public class MeshCollider : Collider
