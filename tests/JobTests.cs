@@ -87,7 +87,8 @@ public class JobTests : Play
     public void ResetRefillsTheMagazineAndFiresFromTheLastRound()
     {
         LoadGun();
-        Do("click Canvas fireButtonClick", "wait 0.2", "click Canvas fireButtonClick", "wait 0.2", "click Canvas resetBullets");
+        Fire(2);
+        Do("click Canvas resetBullets");
         Assert.Equal(Enumerable.Range(0, 17).Select(i => "Bullet(Clone) " + (i * 10 - 130)), Children(Browser.Bullets));
         Do("click Canvas fireButtonClick");
         Assert.Equal("EmptyBullet(Clone) 30", Children(Browser.Bullets).Last());

@@ -37,6 +37,12 @@ public abstract class Play : IDisposable
     protected static void Load() => Do("wait 4");
     protected static void LoadGun() => Do("wait 4", "tap 640 360", "wait 1.5");
     protected static void EnterRange() => Do("wait 4", "click Canvas taskButtonClick");
+    // Each round waits for the fire animation that lets the next one go.
+    protected static void Fire(int times)
+    {
+        for (int i = 0; i < times; i++) Do("click Canvas fireButtonClick", "wait 0.2");
+    }
+
     protected static void Aim(int dx, int dy) => Do("touch 300 200", $"drag 0 {dx} {dy}", "release 0");
     // One round: the finger is lifted right after the shot, and the recoil settles.
     protected static void Shoot() => Do("touch 900 200", "release 0", "wait 0.7");

@@ -82,7 +82,7 @@ public class RuleTests : Play
     {
         Load();
         Do("click Canvas ShotgunButtonClick", "wait 1", "tap 640 360", "wait 1.5");
-        Do(Enumerable.Repeat(new[] { "click Canvas fireButtonClick", "wait 0.2" }, 3).SelectMany(c => c).ToArray());
+        Fire(3);
         Assert.Equal(new[] { "Shell(Clone) -130", "EmptyShell(Clone) -100", "EmptyShell(Clone) -110", "EmptyShell(Clone) -120" }, Children(Browser.Bullets));
         Assert.True(Find("Gun").GetComponent<Animator>().GetBool("shot_gun_fire"));
         Do("click Canvas fireButtonClick");
@@ -94,7 +94,7 @@ public class RuleTests : Play
     {
         Load();
         Do("click Canvas rightButtonClick", "wait 1", "tap 640 360", "wait 1.5");
-        Do(Enumerable.Repeat(new[] { "click Canvas fireButtonClick", "wait 0.2" }, 8).SelectMany(c => c).ToArray());
+        Fire(8);
         Assert.Equal((7, 1), (Count("Gun plays M1911"), Count("Gun plays empty")));
         Do("click Canvas taskButtonClick", "wait 0.5");
         Aim(120, 0);
