@@ -21,7 +21,7 @@ public class gunscript : MonoBehaviour {
         {
             Vector3 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             BoxCollider2D collider2D = GetComponent<BoxCollider2D>();
-            if (gameObject.activeSelf && collider2D.OverlapPoint(point))
+            if (obj != null && gameObject.activeSelf && collider2D.OverlapPoint(point))
             {
                 Debug.Log("枪支被点击被点击");
                 gunInfo gScript = obj.GetComponent<gunInfo>();

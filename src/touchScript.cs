@@ -68,7 +68,7 @@ public class touchScript : MonoBehaviour{
                 if (Physics.Raycast(r, out hitInfo))
                 {
                     // Only colliders named exactly "Cylinder" count as the target face.
-                    if (hitInfo.collider.name == "Cylinder")//射中靶
+                    if (hitInfo.collider.name == "Cylinder" && currentTargetHit < 10)//射中靶
                     {
                         GameObject holeObj = Instantiate(hole,hitInfo.collider.transform,true) as GameObject;
                         holeObj.transform.position = new Vector3(hitInfo.point.x, hitInfo.point.y, hitInfo.point.z);
@@ -117,8 +117,9 @@ public class touchScript : MonoBehaviour{
                             /// 分数显示更改
 							scoreText.text = "Score:" + currentScore + "                  Best:" + best;
 						
-                            // Clearing fireDown stops auto fire, so no shots land while the target
-                            // is leaving.
+                            // Clearing fireDown stops auto fire. currentTargetHit stays at 10 or
+                            // more until the next target is up, so shots at the leaving one count
+                            // for nothing.
                             StartCoroutine(changeTarget(0.1f));
                             fireDown = false;
                         }
@@ -140,12 +141,12 @@ public class touchScript : MonoBehaviour{
     IEnumerator changeTarget(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
-        currentTargetHit = 0;                           /// 击中靶数重置
         /// 删除之前(当前整数靶上)的弹孔
         foreach (GameObject ga in array)
         {
             Destroy(ga);//摧毁对象
         }
+        array.Clear();
 
         /// 靶向下消失
         Animator ani = target.GetComponent<Animator>();
@@ -171,6 +172,7 @@ public class touchScript : MonoBehaviour{
         }
         Animator ani = target.GetComponent<Animator>();
         ani.SetBool("up", true);
+        currentTargetHit = 0;                           /// 击中靶数重置
     }
 
     void OnEnable()
@@ -208,6 +210,7 @@ public class touchScript : MonoBehaviour{
             {
                 Destroy(ga);//摧毁对象
             }
+            array.Clear();
         }
 		
 		// Assumes tyre has at least two entries.
@@ -235,6 +238,7 @@ public class touchScript : MonoBehaviour{
         {
             Destroy(ga);//摧毁对象
         }
+        array.Clear();
     }
 
     //物理引擎刷新完成之后执行
@@ -248,10 +252,13 @@ public class touchScript : MonoBehaviour{
 			float eulerAnglesx = v3.x;
 			float eulerAnglesy = v3.y;
 			Debug.Log("当前="+eulerAnglesx+"    eulerAnglesy="+eulerAnglesy);
-			// A jump of over 100 degrees means the pitch wrapped around 0/360, so this step is
-			// skipped rather than swinging the view the long way.
+			// A jump of over 100 degrees means the angle wrapped around 0/360, so it is taken on
+			// beginPoint's side rather than swinging the view the long way.
 			if( Mathf.Abs(beginPoint.x-eulerAnglesx) > 100 ){
-				return;
+				eulerAnglesx += beginPoint.x > eulerAnglesx ? 360 : -360;
+			}
+			if( Mathf.Abs(beginPoint.y-eulerAnglesy) > 100 ){
+				eulerAnglesy += beginPoint.y > eulerAnglesy ? 360 : -360;
 			}
 			
 			if(shakeTime >= 20 ){//开始的时候应该是向上走的
@@ -428,7 +435,7 @@ public class touchScript : MonoBehaviour{
             {
                 float eulerAnglesx = transform.eulerAngles.x;
                 float eulerAnglesy = transform.eulerAngles.y;
-                Vector3 r3 = new Vector3(eulerAnglesx - y, eulerAnglesy + x, 0);//在目前基础之上叠加滑动距离
+                Vector3 r3 = Quaternion.Euler(new Vector3(eulerAnglesx - y, eulerAnglesy + x, 0)).eulerAngles;//在目前基础之上叠加滑动距离
                 // Yaw is kept within 36 degrees of 0 either way (323 to 36 through 0); values in
                 // the gap snap to the nearer edge, split at 180.
                 if ( r3.y >36 && r3.y < 323)

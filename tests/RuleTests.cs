@@ -26,6 +26,35 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void ShotsAtTheLeavingTargetCountForNothing()
+    {
+        EnterRange();
+        Do("touch 900 200", "release 0", "touch 900 200", "release 0", "wait 0.3", "touch 900 200", "release 0");
+        Assert.StartsWith("Score:1 ", Range.scoreText.text);
+        Do("wait 1");
+        Assert.Empty(Children(Find("Cylinder")));
+    }
+
+    // Aimed 1.31 degrees down and level, the kick and its jitter carry pitch and yaw across 0/360.
+    [Fact]
+    public void RecoilAcrossZeroSettlesTheShortWayAndTheClockRuns()
+    {
+        EnterRange();
+        Aim(0, 40);
+        Transform view = Find("RangeCamera").transform;
+        Vector3 aim = view.eulerAngles;
+        Do("touch 900 200");
+        for (int step = 0; step < 100; step++)
+        {
+            Do("wait 0.02");
+            Assert.InRange((view.eulerAngles.y + 180) % 360, 179, 181);
+        }
+        Assert.Equal("28", Range.timeText.text);
+        Do("release 0", "wait 1");
+        Assert.Equal(aim, view.eulerAngles);
+    }
+
+    [Fact]
     public void CategoryClickDoesNothingWhenSelectedOrWithinTheDebounce()
     {
         Load();
