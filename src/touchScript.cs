@@ -70,8 +70,8 @@ public class touchScript : MonoBehaviour{
                     // Only colliders named exactly "Cylinder" count as the target face.
                     if (hitInfo.collider.name == "Cylinder" && currentTargetHit < 10)//射中靶
                     {
-                        GameObject holeObj = Instantiate(hole,hitInfo.collider.transform,true) as GameObject;
-                        holeObj.transform.position = new Vector3(hitInfo.point.x, hitInfo.point.y, hitInfo.point.z);
+                        GameObject holeObj = Instantiate(hole,hitInfo.collider.transform,true);
+                        holeObj.transform.position = hitInfo.point;
                         array.Add(holeObj);
 
                         /// 计算分数
@@ -153,11 +153,11 @@ public class touchScript : MonoBehaviour{
         ani.SetBool("up", false);
 
         // One second lets the drop animation finish before the target moves.
-        StartCoroutine(WaitAndPrint(1f));             	/// 在靶消失动画结束之后进行
+        StartCoroutine(showNextTarget(1f));             	/// 在靶消失动画结束之后进行
     }
 
     /// waitTime 等待时间
-    IEnumerator WaitAndPrint(float waitTime)
+    IEnumerator showNextTarget(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
         // Rerolls until the spot differs from the current one; with one spot in tyre, or all at
@@ -270,8 +270,7 @@ public class touchScript : MonoBehaviour{
 				if( gundltaHingt < recoil*1.5 ){
 					float base_hingt = eulerAnglesx - f_delt_Hingt;
 					Vector3 tr = new Vector3(base_hingt,eulerAnglesy,0);
-					float tsy = eulerAnglesx - f_delt_Hingt;
-					Debug.Log("改变之后="+tsy+"    eulerAnglesy="+eulerAnglesy);
+					Debug.Log("改变之后="+base_hingt+"    eulerAnglesy="+eulerAnglesy);
 					transform.rotation = Quaternion.Euler(tr);
 				}else if(fireVelocity % 8 == 0 ){
 					float xx = Random.Range(-5,5)/10f;
