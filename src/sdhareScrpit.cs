@@ -127,11 +127,11 @@ public class sdhareScrpit : MonoBehaviour,IInterstitialAdListener,IPermissionGra
         StartCoroutine(shareScore(0.5f));
     }
 
-    IEnumerator shareScore(float a)
+    IEnumerator shareScore(float waitTime)
     {
         // CaptureScreenshot writes the file later, not at once, so sharing waits before reading it
         // from persistentDataPath.
-        yield return new WaitForSeconds(a);              //一定要等一下，让截图显示出来：
+        yield return new WaitForSeconds(waitTime);              //一定要等一下，让截图显示出来：
         string imgpath = Application.persistentDataPath;
         imgpath += "/screen.png";
         cn.sharesdk.unity3d.ShareContent content = new cn.sharesdk.unity3d.ShareContent();

@@ -28,22 +28,21 @@ public class sence1 : MonoBehaviour {
         if (Time.realtimeSinceStartup < loadTime && jishi % Random.Range(1, 20) == 0)
         {
             // For example, 3 seconds with a loadTime of 5 shows 60%.
-            float a = Time.realtimeSinceStartup / loadTime * 100;
-            int b = (int)a;
-            slider.value = b;
-            text.text = b + "%";
+            int percent = (int)(Time.realtimeSinceStartup / loadTime * 100);
+            slider.value = percent;
+            text.text = percent + "%";
         }
         else if (Time.realtimeSinceStartup >= loadTime && !load)
         {
             load = true;
             slider.value = 100;
             text.text = "100%";
-            StartCoroutine(changeTarget(0.15f));
+            StartCoroutine(showInterstitial(0.15f));
         }
         jishi++;
     }
 
-    IEnumerator changeTarget(float waitTime)
+    IEnumerator showInterstitial(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
         sdhareScrpit sd = plane.GetComponent<sdhareScrpit>();
