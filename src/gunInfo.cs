@@ -249,7 +249,7 @@ public class gunInfo : MonoBehaviour {
                 if (selectTimes >= popAd)
                 {
                     selectTimes = 0;
-                    // isBack = false tells sdhareScrpit to call readyToFire123 after the ad closes
+                    // isBack = false tells sdhareScrpit to call getReadyToFire after the ad closes
                     // or fails to show, so the gun still appears.
                     sdhareScrpit broadcast = plane.GetComponent<sdhareScrpit>();
                     broadcast.isBack = false;
@@ -257,7 +257,7 @@ public class gunInfo : MonoBehaviour {
                 }
                 else
                 {
-                    readyToFire123();
+                    getReadyToFire();
                 }
                               
             }
@@ -266,7 +266,7 @@ public class gunInfo : MonoBehaviour {
         }
     }
 
-    public void readyToFire123()
+    public void getReadyToFire()
     {
         leftButton.gameObject.SetActive(false);
         rightButton.gameObject.SetActive(false);
@@ -355,7 +355,7 @@ public class gunInfo : MonoBehaviour {
         canvas2.SetActive(false);
         gameObject.SetActive(true);
         // Returning from the shooting mode resets the ad counter and shows an interstitial. isBack
-        // = true makes the close handler skip readyToFire123.
+        // = true makes the close handler skip getReadyToFire.
         selectTimes = 0;
         sdhareScrpit broadcast = plane.GetComponent<sdhareScrpit>();
         broadcast.isBack = true;

@@ -9,8 +9,8 @@ public class gunscript : MonoBehaviour {
     {
         if(obj!=null)
         {
-            gunInfo gunScript = obj.GetComponent<gunInfo>();
-            gunScript.animationenEnd();
+            gunInfo gScript = obj.GetComponent<gunInfo>();
+            gScript.animationenEnd();
         }
     }
     void Update()

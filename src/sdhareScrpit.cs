@@ -62,7 +62,7 @@ public class sdhareScrpit : MonoBehaviour,IInterstitialAdListener,IPermissionGra
                 if (!isBack)
                 {
                     gunInfo gScript = mainCanvas.GetComponent<gunInfo>();
-                    gScript.readyToFire123();
+                    gScript.getReadyToFire();
                 }
                 else
                 {
